@@ -64,6 +64,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.Messaging
 				var logSettingsModel = new LogSettingsModel(new LogViewerConfigRepository());
 				var viewModel = new LogViewerViewModel(multiLogModel, viewModelFactory, logSettingsModel, false);
 				window = new LogViewerWindow { DataContext = viewModel };
+				this._LogWindowCache.AddLogWindow(message.LogSource, window);
 			}
 
 			taskCompletionSource = new TaskCompletionSource<bool>();

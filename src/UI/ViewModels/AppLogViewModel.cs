@@ -581,7 +581,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.ViewModels
             // Picks the first entry strictly after the start; when none exists null is sent as the
             // scroll target.
             IAppLogEntryModel first = _AppLogModel.LogEntries.FirstOrDefault(l => l.Timestamp > start);
-            Messenger.Send(new ScrollIntoViewMessage(first)
+            Messenger.Send(new ScrollIntoViewMessage(_LogEntryViewModels.FirstOrDefault(vm => vm.Model.Equals(first)))
             {
                 FocusItem = false
             });

@@ -214,12 +214,11 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.ViewModels
 
         /// <summary>
         /// Sets the backing field without running the IsAutoScrollActive setter, so scroll and sort
-        /// changes can toggle auto-scroll without selecting and scrolling to the last entry; the
-        /// change notification carries this method's name, not the property name.
+        /// changes can toggle auto-scroll without selecting and scrolling to the last entry.
         /// </summary>
         private void SetIsAutoScrollActiveWithoutBringingIntoView(bool value)
         {
-            Set(ref _IsAutoScrollActive, value, nameof(SetIsAutoScrollActiveWithoutBringingIntoView));
+            Set(ref _IsAutoScrollActive, value, nameof(IsAutoScrollActive));
         }
 
         private void HandleLogModelInitialized(Task modelInitialization)
@@ -303,11 +302,11 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.ViewModels
                     // active only while the view is scrolled to offset 0 (within the tolerance);
                     // small layout rounding would otherwise switch it off.
                     SetIsAutoScrollActiveWithoutBringingIntoView(Math.Abs(e.VerticalOffset) < FloatingPointComparisonTolerance);
+                    return;
                 }
             }
 
-            // This check also runs after the descending branch and overwrites its result:
-            // auto-scroll is active when no scroll bar is shown or the view sits at the bottom,
+            // Otherwise auto-scroll is active when no scroll bar is shown or the view sits at the bottom,
             // e.g. MaxVerticalOffset 500 and VerticalOffset 499.99995 still counts as bottom.
             if (e != null)
             {

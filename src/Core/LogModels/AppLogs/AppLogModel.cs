@@ -116,10 +116,10 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Core.LogModels.AppLog
 				return false;
 			}
 
-			// A startEntry that is not in the list yields -1. A downward search then begins at the
-			// first entry, and an upward one finds nothing.
-			int num = startEntry == null ? 0 : logEntries.IndexOf( startEntry );
-			if( searchDirection == SearchDirection.Down )
+			// A null startEntry, like one that is not in the list, yields -1. A downward search then
+			// begins at the first entry, and an upward one finds nothing.
+			int num = startEntry == null ? -1 : logEntries.IndexOf( startEntry );
+			if( searchDirection == SearchDirection.Forward )
 			{
 				for( int i = ++num; i < logEntries.Count; i++ )
 				{

@@ -1,8 +1,6 @@
 using System;
 
 namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Core.LogSources.LogEntryFormats {
-	using Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Extensions;
-
 	/// <summary>
 	/// A collection of format descriptions of all formats the LogViewer knows.
 	/// </summary>
