@@ -16,10 +16,13 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Tests
 	{
 		#region Tests
 
-		[Fact]
-		public void DetectRejectsAnEmptyFile()
+		[Theory]
+		[InlineData( "" )]
+		[InlineData( "\nsecond line\n" )]
+		public void DetectRejectsAnEmptyFirstLine( string text )
 		{
-			string path = Write( "empty.log" );
+			string path = Path.Combine( _Folder, "empty.log" );
+			File.WriteAllText( path, text );
 
 			Assert.Throws<FileFormatException>( () => LogEntryFormat.Detect( path ) );
 		}
@@ -60,7 +63,8 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Tests
 		[Theory]
 		[InlineData( new int[0], 5, new int[0] )]
 		[InlineData( new[] { 10, 20, 30 }, 5, new[] { 10, 20, 30 } )]
-		[InlineData( new[] { 10, 20, 30 }, 15, new[] { 20, 30 } )]
+		[InlineData( new[] { 10, 20, 30 }, 10, new[] { 20, 30 } )]
+		[InlineData( new[] { 10, 20, 30 }, 25, new[] { 30 } )]
 		[InlineData( new[] { 10, 20, 30 }, 30, new int[0] )]
 		[InlineData( new[] { 10, 20, 30 }, 35, new int[0] )]
 		public async Task GetsTheEntriesAddedAfterATime( int[] minutes, int after, int[] expected )

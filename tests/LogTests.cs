@@ -26,7 +26,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Tests
 	{
 		#region Tests
 
-		/// <summary>Each format is detected and parsed; a continuation line joins the message.</summary>
+		/// <summary>Each format is detected and parsed; lines without a timestamp or a known level join the message.</summary>
 		[Theory]
 		[InlineData( ApplicationLogType.Client, "PiWeb.log" )]
 		[InlineData( ApplicationLogType.Server, "PiWebServer.log.3" )]
@@ -34,15 +34,16 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Tests
 		public async Task ReadsAnApplicationLog( ApplicationLogType type, string fileName )
 		{
 			LogEntryFormat format = Format( type );
-			string path = Write( fileName, Line( format, 0, "INFO", "started" ), "  at step 2", Line( format, 1, "ERROR", "failed" ) );
+			string unknownLevel = Line( format, 1, "NOPE", "detail" );
+			string path = Write( fileName, Line( format, 0, "INFO", "started" ), "  at step 2", unknownLevel, Line( format, 2, "ERROR", " failed  " ) );
 			using MultiLogModel multiLogModel = new MultiLogModel( new LogModelFactory() );
 
 			IAppLogModel log = (IAppLogModel)( await Open( multiLogModel, path ) ).Single();
 
 			Assert.Same( format, log.LogEntryFormat );
-			Assert.Equal( new[] { "started" + NL + "  at step 2", "failed" }, log.LogEntries.Select( e => e.Message ) );
+			Assert.Equal( new[] { "started" + NL + "  at step 2" + NL + unknownLevel, " failed  " }, log.LogEntries.Select( e => e.Message ) );
 			Assert.Equal( new[] { Level.Info, Level.Error }, log.LogEntries.Select( e => e.Level ) );
-			Assert.Equal( new[] { Time( 0 ), Time( 1 ) }, log.LogEntries.Select( e => e.Timestamp ) );
+			Assert.Equal( new[] { Time( 0 ), Time( 2 ) }, log.LogEntries.Select( e => e.Timestamp ) );
 			foreach( LogEntryColumnType column in log.AvailableColumns.Except( new[] { LogEntryColumnType.Timestamp, LogEntryColumnType.Level, LogEntryColumnType.Message } ) )
 			{
 				Assert.Equal( Text( column ), Value( log.LogEntries[1], column ) );
@@ -89,7 +90,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Tests
 			Assert.Equal( new[] { "Log: client" + NL + "  more", "Log: server", "Upload: 1", "Upload: 2|3" }, logs.Select( Describe ).OrderBy( d => d, StringComparer.Ordinal ) );
 		}
 
-		/// <summary>Appended lines arrive through the watcher; past the maximum the oldest entries leave.</summary>
+		/// <summary>Appended lines arrive through the watcher (a line still being written waits); past the maximum the oldest entries leave.</summary>
 		[Fact]
 		public async Task FollowsAGrowingLog()
 		{
@@ -102,9 +103,9 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Tests
 			boundedLog.LogEntryModelRemoved += ( sender, entry ) => removed.Enqueue( entry.Message );
 
 			IAppLogModel log = (IAppLogModel)( await Open( multiLogModel, path ) ).Single();
-			File.AppendAllLines( path, new[] { Line( format, 1, "INFO", "1" ), Line( format, 2, "INFO", "2" ) } );
+			File.AppendAllText( path, Line( format, 1, "INFO", "1" ) + "\r\n" + Line( format, 2, "INFO", "2" ) + "\r\n  cont" );
 			await WaitUntil( () => log.LogEntries.Count == 3 );
-			File.AppendAllLines( path, new[] { "  continued" } );
+			File.AppendAllText( path, "inued\r\n" );
 			await WaitUntil( () => log.LogEntries.Last().Message == "2" + NL + "  continued" );
 
 			await boundedLog.WhenInitialized();

@@ -26,7 +26,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Tests
 		{
 			{ LogEntryColumnType.Process, "PiWeb.exe" },
 			{ LogEntryColumnType.Component, "Startup" },
-			{ LogEntryColumnType.UserHostAddress, "10.0.0.1" },
+			{ LogEntryColumnType.UserHostAddress, "localhost" },
 			{ LogEntryColumnType.Username, "admin" },
 			{ LogEntryColumnType.ServiceType, "svc" },
 			{ LogEntryColumnType.ProcessID, "4711" },
@@ -104,7 +104,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Tests
 	}
 
 	/// <summary>
-	/// Gives each test its own temp folder and deletes it afterwards.
+	/// Gives each test its own temp folder and deletes it afterwards; Write makes a log as on Windows (BOM, CRLF).
 	/// </summary>
 	public abstract class TempFolderTest : IDisposable
 	{
@@ -133,7 +133,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Tests
 		protected string Write( string name, params string[] lines )
 		{
 			string path = Path.Combine( _Folder, name );
-			File.WriteAllLines( path, lines );
+			File.WriteAllText( path, string.Concat( lines.Select( l => l + "\r\n" ) ), Encoding.UTF8 );
 			return path;
 		}
 

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 
 namespace Zenlelio.WELVIREL.PiWeb.Common.Logging.Import
 {
@@ -37,9 +36,8 @@ namespace Zenlelio.WELVIREL.PiWeb.Common.Logging.Import
 		#region Public
 
 		/// <summary>
-		/// Reads a log saved as JSON, from the current position to the end; the stream is left
-		/// open. An empty stream or a JSON null is an empty log, and a bare array of entries is
-		/// accepted as well. Invalid JSON throws a <see cref="JsonException"/>.
+		/// Reads a log saved as the JSON of an UploadLog, from the current position to the end; the
+		/// stream is left open. An empty stream is an empty log.
 		/// </summary>
 		public static UploadLog ReadFrom( Stream stream )
 		{
@@ -48,35 +46,10 @@ namespace Zenlelio.WELVIREL.PiWeb.Common.Logging.Import
 				throw new ArgumentNullException( nameof(stream) );
 			}
 
-			string text;
 			using( StreamReader reader = new StreamReader( stream, Encoding.UTF8, true, 4096, true ) )
 			{
-				text = reader.ReadToEnd();
+				return JsonConvert.DeserializeObject<UploadLog>( reader.ReadToEnd() ) ?? new UploadLog( null );
 			}
-
-			if( string.IsNullOrWhiteSpace( text ) )
-			{
-				return new UploadLog( null );
-			}
-
-			// Dates stay strings until ToObject, so date-like text in string properties is kept as is.
-			JToken token;
-			using( JsonTextReader jsonReader = new JsonTextReader( new StringReader( text ) ) { DateParseHandling = DateParseHandling.None } )
-			{
-				token = JToken.ReadFrom( jsonReader );
-			}
-
-			if( token is JObject document )
-			{
-				token = document.GetValue( nameof(RecentlyUploaded), StringComparison.OrdinalIgnoreCase );
-			}
-
-			if( token == null || token.Type == JTokenType.Null )
-			{
-				return new UploadLog( null );
-			}
-
-			return new UploadLog( token.ToObject<List<UploadLogEntry>>() );
 		}
 
 		#endregion
