@@ -20,7 +20,6 @@ namespace Zenlelio.WELVIREL.PiWeb.Common.IO.Watchers
 
 			this.ChangeType = args.ChangeType;
 			this.FullPath = args.FullPath;
-			this.OldFullPath = ( args as RenamedEventArgs )?.OldFullPath;
 		}
 
 		public ReactiveWatcherEventArgs( Exception error )
@@ -43,16 +42,9 @@ namespace Zenlelio.WELVIREL.PiWeb.Common.IO.Watchers
 		public string FullPath { get; }
 
 		/// <summary>
-		/// The previous path of a renamed file; otherwise null.
-		/// </summary>
-		public string OldFullPath { get; }
-
-		/// <summary>
 		/// The watcher error; null for a change.
 		/// </summary>
 		public Exception Error { get; }
-
-		public bool IsError => this.Error != null;
 
 		#endregion
 	}

@@ -48,9 +48,9 @@ namespace Zenlelio.WELVIREL.PiWeb.UI.Controls
 			_EndSlider = new Slider { Margin = new Thickness( 2 ), ToolTip = "Range end" };
 
 			var selectButton = new Button { Content = "Select range", Margin = new Thickness( 2 ), Padding = new Thickness( 6, 1, 6, 1 ) };
-			selectButton.Click += ( sender, e ) => Raise( RangeSelected, SelectRangeCommand );
+			selectButton.Click += ( sender, e ) => Raise( SelectRangeCommand );
 			var showButton = new Button { Content = "Show", Margin = new Thickness( 2 ), Padding = new Thickness( 6, 1, 6, 1 ) };
-			showButton.Click += ( sender, e ) => Raise( RangeShown, ShowRangeCommand );
+			showButton.Click += ( sender, e ) => Raise( ShowRangeCommand );
 
 			var buttons = new StackPanel { Orientation = Orientation.Horizontal };
 			buttons.Children.Add( selectButton );
@@ -66,14 +66,6 @@ namespace Zenlelio.WELVIREL.PiWeb.UI.Controls
 			UpdateAxis();
 			UpdateCounts();
 		}
-
-		#endregion
-
-		#region Events
-
-		public event EventHandler<RangeSelectedEventArgs> RangeSelected;
-
-		public event EventHandler<RangeSelectedEventArgs> RangeShown;
 
 		#endregion
 
@@ -183,11 +175,9 @@ namespace Zenlelio.WELVIREL.PiWeb.UI.Controls
 			_CountText.Text = $"{NormalPoints?.Count ?? 0} entries, {WarningPoints?.Count ?? 0} warnings, {ErrorPoints?.Count ?? 0} errors";
 		}
 
-		private void Raise( EventHandler<RangeSelectedEventArgs> handler, ICommand command )
+		private void Raise( ICommand command )
 		{
 			var args = new RangeSelectedEventArgs( Math.Min( _StartSlider.Value, _EndSlider.Value ), Math.Max( _StartSlider.Value, _EndSlider.Value ) );
-
-			handler?.Invoke( this, args );
 			if( command != null && command.CanExecute( args ) )
 			{
 				command.Execute( args );
