@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Core.LogModels;
@@ -10,7 +11,8 @@ namespace Example
 {
 	/// <summary>
 	/// Opens each given log file (.log, .log.N, .logx, .zip) the way the log window does and prints
-	/// its logs: for an application log each entry and the first error.
+	/// its logs: for an application log each entry and the first error. A file that cannot be
+	/// opened gets one line on the error output and a non-zero exit code.
 	/// </summary>
 	internal static class Program
 	{
@@ -22,13 +24,24 @@ namespace Example
 				return 2;
 			}
 
+			int exitCode = 0;
 			using( MultiLogModel multiLogModel = new MultiLogModel( new LogModelFactory() ) )
 			{
 				foreach( string path in args )
 				{
-					foreach( var logSource in LogSourceFactory.CreateLogSources( path ) )
+					// As the window: by the full path, and a file that cannot be opened is reported
+					// without stopping the others.
+					try
 					{
-						multiLogModel.OpenLog( logSource );
+						foreach( var logSource in LogSourceFactory.CreateLogSources( Path.GetFullPath( path ) ) )
+						{
+							multiLogModel.OpenLog( logSource );
+						}
+					}
+					catch( Exception ex )
+					{
+						Console.Error.WriteLine( $"{path}: cannot be opened: {ex.GetBaseException().Message}" );
+						exitCode = 1;
 					}
 				}
 
@@ -53,7 +66,7 @@ namespace Example
 				}
 			}
 
-			return 0;
+			return exitCode;
 		}
 	}
 }

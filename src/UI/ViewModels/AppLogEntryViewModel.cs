@@ -24,7 +24,9 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.ViewModels
 		/// <summary>
 		/// The format the grid shows and the search matches the timestamp in.
 		/// </summary>
-		public string TimestampFormat => "yyyy-MM-dd HH:mm:ss,fff";
+		internal const string DefaultTimestampFormat = "yyyy-MM-dd HH:mm:ss,fff";
+
+		public string TimestampFormat => DefaultTimestampFormat;
 
 		public string Process => Model.Process;
 

@@ -17,15 +17,21 @@ using Zenlelio.WELVIREL.PiWeb.UI.Messaging;
 
 namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.Views
 {
-    // Window over a LogViewerViewModel: builds the grid columns and handles the view models' messages.
+    /// <summary>
+    /// Window over a LogViewerViewModel: builds the grid columns and handles the view models' messages.
+    /// </summary>
     public partial class LogViewerWindow : Window
     {
-        // Fields, so that Unregister gets the same delegates.
+        /// <summary>
+        /// Fields, so that Unregister gets the same delegates.
+        /// </summary>
         private readonly Action<OpenFileDialogMessage> _OpenFileDialogHandler;
         private readonly Action<CloseViewMessage> _CloseViewHandler;
-        private readonly Dictionary<ILogViewModel, Action<ScrollIntoViewMessage>> _TabHandlers = new();
-        // Loaded grids and the tab view model each one shows.
-        private readonly Dictionary<DataGrid, object> _Grids = new();
+        private readonly Dictionary<ILogViewModel, Action<ScrollIntoViewMessage>> _TabHandlers = new Dictionary<ILogViewModel, Action<ScrollIntoViewMessage>>();
+        /// <summary>
+        /// Loaded grids and the tab view model each one shows.
+        /// </summary>
+        private readonly Dictionary<DataGrid, object> _Grids = new Dictionary<DataGrid, object>();
         private readonly IValueConverter _VisibilityConverter = new BooleanToVisibilityConverter();
         private LogViewerViewModel _ViewModel;
         private bool _IsClosed;
@@ -68,7 +74,9 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.Views
             OnLogFilesChanged(null, null);
         }
 
-        // Registers with the messenger of each new tab and unregisters from removed tabs.
+        /// <summary>
+        /// Registers with the messenger of each new tab and unregisters from removed tabs.
+        /// </summary>
         private void OnLogFilesChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             var tabs = _ViewModel?.LogFiles.ToList() ?? new List<ILogViewModel>();
@@ -87,12 +95,14 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.Views
             }
         }
 
-        private static IMessenger GetMessenger(object viewModel) => viewModel switch
+        private static IMessenger GetMessenger(object viewModel)
         {
-            AppLogViewModel app => app.Messenger,
-            UploadLogViewModel upload => upload.Messenger,
-            _ => null
-        };
+            if (viewModel is AppLogViewModel app)
+                return app.Messenger;
+            if (viewModel is UploadLogViewModel upload)
+                return upload.Messenger;
+            return null;
+        }
 
         private void OnOpenFileDialog(OpenFileDialogMessage message)
         {
@@ -130,7 +140,9 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.Views
                 Close();
         }
 
-        // Scrolls the grid of the sending tab, if shown.
+        /// <summary>
+        /// Scrolls the grid of the sending tab, if shown.
+        /// </summary>
         private void OnScrollIntoView(ILogViewModel sender, ScrollIntoViewMessage message)
         {
             var grid = _Grids.FirstOrDefault(pair => ReferenceEquals(pair.Value, sender)).Key;
@@ -175,7 +187,9 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.Views
             _Grids.Remove(grid);
         }
 
-        // Tabs of one type share the template, so the columns are rebuilt for each view model.
+        /// <summary>
+        /// Tabs of one type share the template, so the columns are rebuilt for each view model.
+        /// </summary>
         private void OnGridDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             var grid = (DataGrid)sender;
@@ -184,7 +198,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.Views
 
             _Grids[grid] = grid.DataContext;
             grid.Columns.Clear();
-            foreach (var name in GetColumns(grid.DataContext).Names)
+            foreach (var name in GetColumns(grid.DataContext, out var toggle, out var hide, out var showAll))
             {
                 var column = new DataGridTextColumn { Header = name, Binding = CreateBinding(name) };
                 // Re-read when the view model raises ColumnVisibilitiesDictionary; a missing key shows the column.
@@ -194,24 +208,39 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.Views
             }
         }
 
-        // While IsAutoScrollEnabled is set, the application log grid follows new entries.
+        /// <summary>
+        /// While IsAutoScrollEnabled is set, the application log grid follows new entries.
+        /// </summary>
         private void OnGridItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             var grid = _Grids.Keys.FirstOrDefault(g => ReferenceEquals(g.Items, sender));
-            if (e.Action == NotifyCollectionChangedAction.Add && grid?.DataContext is AppLogViewModel { IsAutoScrollEnabled: true } && grid.Items.Count > 0)
+            if (e.Action == NotifyCollectionChangedAction.Add && grid?.DataContext is AppLogViewModel viewModel && viewModel.IsAutoScrollEnabled && grid.Items.Count > 0)
                 grid.ScrollIntoView(grid.Items[grid.Items.Count - 1]);
         }
 
+        /// <summary>
+        /// Next and previous error select the found entry; the grid does not scroll to it by itself.
+        /// </summary>
+        private void OnAppGridSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var grid = (DataGrid)sender;
+            if (grid.SelectedItem != null)
+                grid.ScrollIntoView(grid.SelectedItem);
+        }
+
+        /// <summary>
+        /// The grid comes from OriginalSource: leaving the tab's template, Source becomes the TabControl.
+        /// </summary>
         private void OnGridScrollChanged(object sender, LoggingScrollChangedEventArgs e)
         {
-            var command = ((e.Source as FrameworkElement)?.DataContext as UploadLogViewModel)?.ScrollChangedCommand;
+            var command = ((e.OriginalSource as FrameworkElement)?.DataContext as UploadLogViewModel)?.ScrollChangedCommand;
             if (command != null && command.CanExecute(e))
                 command.Execute(e);
         }
 
         private void OnGridColumnSorted(object sender, EventArgs e)
         {
-            (((e as RoutedEventArgs)?.Source as FrameworkElement)?.DataContext as UploadLogViewModel)?.OnColumnSorted();
+            (((e as RoutedEventArgs)?.OriginalSource as FrameworkElement)?.DataContext as UploadLogViewModel)?.OnColumnSorted();
         }
 
         private void OnClearStateFilter(object sender, RoutedEventArgs e)
@@ -220,19 +249,36 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.Views
                 viewModel.SelectedStateFilter = null;
         }
 
-        // Column type names (also the row properties) and the column commands.
-        private static (IEnumerable<string> Names, ICommand Toggle, ICommand Hide, ICommand ShowAll) GetColumns(object viewModel) => viewModel switch
+        /// <summary>
+        /// Column type names (also the row properties) and the column commands.
+        /// </summary>
+        private static IEnumerable<string> GetColumns(object viewModel, out ICommand toggle, out ICommand hide, out ICommand showAll)
         {
-            AppLogViewModel app => (app.AvailableColumns.Select(column => column.ToString()), app.ToggleColumnVisibilityCommand, app.ToggleHeaderVisibilityCommand, app.ShowAllColumnsCommand),
-            UploadLogViewModel upload => (Enum.GetNames(typeof(UploadLogEntryColumnType)), upload.ToggleColumnVisibilityCommand, upload.ToggleHeaderVisibilityCommand, upload.ShowAllColumnsCommand),
-            _ => (Enumerable.Empty<string>(), null, null, null)
-        };
+            if (viewModel is AppLogViewModel app)
+            {
+                toggle = app.ToggleColumnVisibilityCommand;
+                hide = app.ToggleHeaderVisibilityCommand;
+                showAll = app.ShowAllColumnsCommand;
+                return app.AvailableColumns.Select(column => column.ToString());
+            }
+
+            if (viewModel is UploadLogViewModel upload)
+            {
+                toggle = upload.ToggleColumnVisibilityCommand;
+                hide = upload.ToggleHeaderVisibilityCommand;
+                showAll = upload.ShowAllColumnsCommand;
+                return Enum.GetNames(typeof(UploadLogEntryColumnType));
+            }
+
+            toggle = hide = showAll = null;
+            return Enumerable.Empty<string>();
+        }
 
         private static Binding CreateBinding(string name)
         {
             var binding = new Binding(name) { Mode = BindingMode.OneWay };
             if (name == nameof(AppLogEntryViewModel.Timestamp))
-                binding.StringFormat = "yyyy-MM-dd HH:mm:ss,fff";
+                binding.StringFormat = AppLogEntryViewModel.DefaultTimestampFormat;
             // Upload time and state as the upload log search matches them.
             if (name == nameof(UploadLogEntryColumnType.UploadTime))
             {
@@ -244,18 +290,20 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.Views
             return binding;
         }
 
-        // CommandParameter goes before Command: CanExecute cannot take a null column name.
+        /// <summary>
+        /// CommandParameter goes before Command: CanExecute cannot take a null column name.
+        /// </summary>
         private static void FillHeaderMenu(DataGrid grid, ContextMenu menu)
         {
-            var columns = GetColumns(grid.DataContext);
+            GetColumns(grid.DataContext, out var toggle, out var hide, out var showAll);
             var header = (menu.PlacementTarget as DataGridColumnHeader)?.Column?.Header as string;
             menu.Items.Clear();
             foreach (var column in grid.Columns)
-                menu.Items.Add(new MenuItem { Header = column.Header, IsCheckable = true, IsChecked = column.Visibility == Visibility.Visible, CommandParameter = column.Header, Command = columns.Toggle });
+                menu.Items.Add(new MenuItem { Header = column.Header, IsCheckable = true, IsChecked = column.Visibility == Visibility.Visible, CommandParameter = column.Header, Command = toggle });
             menu.Items.Add(new Separator());
             if (header != null)
-                menu.Items.Add(new MenuItem { Header = "Hide this column", CommandParameter = header, Command = columns.Hide });
-            menu.Items.Add(new MenuItem { Header = "Show all columns", Command = columns.ShowAll });
+                menu.Items.Add(new MenuItem { Header = "Hide this column", CommandParameter = header, Command = hide });
+            menu.Items.Add(new MenuItem { Header = "Show all columns", Command = showAll });
         }
     }
 }

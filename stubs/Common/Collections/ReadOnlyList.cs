@@ -2,40 +2,17 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Zenlelio.WELVIREL.PiWeb.Common.Collections
 {
 	/// <summary>
-	/// An immutable list: a copy of the items given to the constructor.
+	/// An immutable list; this project makes only empty ones.
 	/// </summary>
 	public class ReadOnlyList<T> : IReadOnlyList<T>
 	{
 		#region Fields
 
-		private readonly T[] _Items;
-
-		#endregion
-
-		#region Constructors
-
-		/// <summary>
-		/// An empty list.
-		/// </summary>
-		public ReadOnlyList()
-		{
-			_Items = Array.Empty<T>();
-		}
-
-		public ReadOnlyList( IEnumerable<T> items )
-		{
-			if( items == null )
-			{
-				throw new ArgumentNullException( nameof(items) );
-			}
-
-			_Items = items.ToArray();
-		}
+		private readonly T[] _Items = Array.Empty<T>();
 
 		#endregion
 

@@ -32,14 +32,5 @@ namespace Zenlelio.WELVIREL.PiWeb.ConfigurationFramework.ConfigurationLocations
 		public IStreamConverter StreamConverter { get; }
 
 		#endregion
-
-		#region Public
-
-		public override string ToString()
-		{
-			return this.FilePath;
-		}
-
-		#endregion
 	}
 }

@@ -22,11 +22,6 @@ namespace GongSolutions.Wpf.DragDrop
 
 		#region Public
 
-		public static bool GetIsDropTarget( UIElement element )
-		{
-			return (bool)element.GetValue( IsDropTargetProperty );
-		}
-
 		public static void SetIsDropTarget( UIElement element, bool value )
 		{
 			element.SetValue( IsDropTargetProperty, value );

@@ -77,13 +77,13 @@ namespace Zenlelio.WELVIREL.PiWeb.Common.IO.Watchers
 		public IObservable<ReactiveWatcherEventArgs> CreateObservableSequence()
 		{
 			IObservable<ReactiveWatcherEventArgs> changed = Observable.FromEventPattern<FileSystemEventHandler, FileSystemEventArgs>(
-				h => _Watcher.Changed += h, h => _Watcher.Changed -= h ).Select( e => new ReactiveWatcherEventArgs( e.EventArgs ) );
+				h => _Watcher.Changed += h, h => _Watcher.Changed -= h ).Select( e => new ReactiveWatcherEventArgs() );
 			IObservable<ReactiveWatcherEventArgs> created = Observable.FromEventPattern<FileSystemEventHandler, FileSystemEventArgs>(
-				h => _Watcher.Created += h, h => _Watcher.Created -= h ).Select( e => new ReactiveWatcherEventArgs( e.EventArgs ) );
+				h => _Watcher.Created += h, h => _Watcher.Created -= h ).Select( e => new ReactiveWatcherEventArgs() );
 			IObservable<ReactiveWatcherEventArgs> deleted = Observable.FromEventPattern<FileSystemEventHandler, FileSystemEventArgs>(
-				h => _Watcher.Deleted += h, h => _Watcher.Deleted -= h ).Select( e => new ReactiveWatcherEventArgs( e.EventArgs ) );
+				h => _Watcher.Deleted += h, h => _Watcher.Deleted -= h ).Select( e => new ReactiveWatcherEventArgs() );
 			IObservable<ReactiveWatcherEventArgs> renamed = Observable.FromEventPattern<RenamedEventHandler, RenamedEventArgs>(
-				h => _Watcher.Renamed += h, h => _Watcher.Renamed -= h ).Select( e => new ReactiveWatcherEventArgs( e.EventArgs ) );
+				h => _Watcher.Renamed += h, h => _Watcher.Renamed -= h ).Select( e => new ReactiveWatcherEventArgs() );
 
 			if( !_WatcherInfo.WatchForError )
 			{
@@ -91,7 +91,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Common.IO.Watchers
 			}
 
 			IObservable<ReactiveWatcherEventArgs> errors = Observable.FromEventPattern<ErrorEventHandler, ErrorEventArgs>(
-				h => _Watcher.Error += h, h => _Watcher.Error -= h ).Select( e => new ReactiveWatcherEventArgs( e.EventArgs.GetException() ?? new IOException( "File system watcher error." ) ) );
+				h => _Watcher.Error += h, h => _Watcher.Error -= h ).Select( e => new ReactiveWatcherEventArgs() );
 
 			return Observable.Merge( changed, created, deleted, renamed, errors );
 		}

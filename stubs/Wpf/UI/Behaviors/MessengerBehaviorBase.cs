@@ -18,7 +18,7 @@ namespace Zenlelio.WELVIREL.PiWeb.UI.Behaviors
 		/// </summary>
 		public Messenger Messenger { get; set; }
 
-		public T AssociatedObject { get; private set; }
+		private T AssociatedObject { get; set; }
 
 		#endregion
 

@@ -33,9 +33,9 @@ namespace Zenlelio.WELVIREL.PiWeb.UI.Messaging
 
 		#region Properties
 
-		public string Description { get; }
+		private string Description { get; }
 
-		public string[] Extensions { get; }
+		private string[] Extensions { get; }
 
 		#endregion
 
