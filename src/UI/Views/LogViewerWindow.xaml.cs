@@ -175,8 +175,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.Views
             ((INotifyCollectionChanged)grid.Items).CollectionChanged += OnGridItemsChanged;
             OnGridDataContextChanged(grid, default);
             // The selection may have been made before the grid existed.
-            if (grid.SelectedItem != null)
-                grid.ScrollIntoView(grid.SelectedItem);
+            OnGridSelectionChanged(grid, null);
         }
 
         private void OnGridUnloaded(object sender, RoutedEventArgs e)
@@ -221,7 +220,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.Views
         /// <summary>
         /// Next and previous error select the found entry; the grid does not scroll to it by itself.
         /// </summary>
-        private void OnAppGridSelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void OnGridSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var grid = (DataGrid)sender;
             if (grid.SelectedItem != null)
