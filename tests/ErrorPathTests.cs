@@ -45,6 +45,8 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Tests
 		[InlineData( "PiWeb.log.3", LogFileType.ApplicationFile )]
 		[InlineData( "upload.logx", LogFileType.UploadLogFile )]
 		[InlineData( "logs.zip", LogFileType.ZipFile )]
+		[InlineData( "uploads.logx.zip", LogFileType.ZipFile )]
+		[InlineData( "old.logx/notes.txt", LogFileType.Unexpected )]
 		[InlineData( "notes.txt", LogFileType.Unexpected )]
 		public void ClassifiesFilePaths( string fileName, LogFileType expected )
 		{

@@ -41,6 +41,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Tests
 			IAppLogModel log = (IAppLogModel)( await Open( multiLogModel, path ) ).Single();
 
 			Assert.Same( format, log.LogEntryFormat );
+			Assert.Equal( LogEntryColumnType.Level, format.Columns.ElementAt( format.LevelColumnIndex ).ColumnType );
 			Assert.Equal( new[] { "started" + NL + "  at step 2" + NL + unknownLevel, " failed  " }, log.LogEntries.Select( e => e.Message ) );
 			Assert.Equal( new[] { Level.Info, Level.Error }, log.LogEntries.Select( e => e.Level ) );
 			Assert.Equal( new[] { Time( 0 ), Time( 2 ) }, log.LogEntries.Select( e => e.Timestamp ) );
@@ -90,7 +91,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Tests
 			Assert.Equal( new[] { "Log: client" + NL + "  more", "Log: server", "Upload: 1", "Upload: 2|3" }, logs.Select( Describe ).OrderBy( d => d, StringComparer.Ordinal ) );
 		}
 
-		/// <summary>Appended lines arrive through the watcher (a line still being written waits); past the maximum the oldest entries leave.</summary>
+		/// <summary>Appended lines arrive through the watcher (a line still being written waits); past the maximum the oldest entries leave; an upload log is read again, and a failed reread is reported.</summary>
 		[Fact]
 		public async Task FollowsAGrowingLog()
 		{
@@ -113,6 +114,17 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Tests
 			File.AppendAllLines( bounded, new[] { Line( format, 5, "INFO", "5" ), Line( format, 6, "INFO", "6" ) } );
 			await WaitUntil( () => boundedLog.LogEntries.Select( e => e.Message ).SequenceEqual( new[] { "4", "5", "6" } ) );
 			Assert.Equal( new[] { "2", "3" }, removed );
+
+			string upload = Path.Combine( _Folder, "upload.logx" );
+			File.WriteAllText( upload, UploadLogJson( Upload( 1 ) ) );
+			using MultiLogModel uploadModel = new MultiLogModel( new LogModelFactory() );
+			IUploadLogModel uploadLog = (IUploadLogModel)( await Open( uploadModel, upload ) ).Single();
+			string failure = null;
+			uploadLog.UpdateLogEntriesFailed += ( sender, message ) => failure = message;
+			File.WriteAllText( upload, UploadLogJson( Upload( 1 ), Upload( 2 ) ) );
+			await WaitUntil( () => uploadLog.LogEntries.Count == 2 );
+			File.WriteAllText( upload, "not an upload log" );
+			await WaitUntil( () => failure != null );
 		}
 
 		/// <summary>Searches for errors both ways from a start entry (null: the first), then clears the log.</summary>
@@ -154,6 +166,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Tests
 
 			await multiLogModel.WhenInitialized();
 
+			Assert.False( new UploadEntriesLogSource( new[] { Upload( 4 ) }, "a", "a" ).Equals( new UploadEntriesLogSource( new[] { Upload( 5 ) }, "b", "b" ) ) );
 			Assert.Equal( new[] { "Log: memory", "Upload: 1|2", "Upload: 3" }, multiLogModel.Logs.Select( Describe ).OrderBy( d => d, StringComparer.Ordinal ) );
 		}
 

@@ -322,10 +322,17 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.ViewModels
             set
             {
                 // The timeline is only rebuilt when opened; while closed the series stay empty and
-                // are not kept up to date.
-                if (Set(ref _IsTimelineOpen, value) && value)
+                // are not kept up to date, and the filter drops the time range.
+                if (Set(ref _IsTimelineOpen, value))
                 {
-                    BuildTimeline();
+                    if (value)
+                    {
+                        BuildTimeline();
+                    }
+                    else
+                    {
+                        RefreshLogEntriesFilterAndCurrentEntry();
+                    }
                 }
             }
         }
@@ -589,10 +596,12 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.ViewModels
 
         private void ExecuteResetTimeFilter()
         {
-            // Assumes entries are in time order and that at least one exists; an empty log throws
-            // here.
-            StartDate = _AppLogModel.LogEntries[0].Timestamp;
-            EndDate = _AppLogModel.LogEntries[_AppLogModel.LogEntries.Count - 1].Timestamp;
+            // Assumes entries are in time order; a cleared log keeps its displayed dates.
+            if (_AppLogModel.LogEntries.Count > 0)
+            {
+                StartDate = _AppLogModel.LogEntries[0].Timestamp;
+                EndDate = _AppLogModel.LogEntries[_AppLogModel.LogEntries.Count - 1].Timestamp;
+            }
 
             // MinValue and MaxValue are the markers IsTimeFiltered compares against for "no
             // filter".
@@ -778,10 +787,13 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.ViewModels
         }
 
         /// <summary>
-        /// Disposes the model but leaves the settings and model event handlers subscribed.
+        /// Disposes the model and detaches the settings handlers; the model's handlers go with it.
         /// </summary>
         public void Close()
         {
+            _LogSettingsModel.ClientSettingsChanged -= AppLogSettingsChanged;
+            _LogSettingsModel.ServerSettingsChanged -= AppLogSettingsChanged;
+            _LogSettingsModel.AutoImporterSettingsChanged -= AppLogSettingsChanged;
             _AppLogModel.Dispose();
         }
 

@@ -561,9 +561,9 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.ViewModels
                 Model.LogEntries.Select(m => new UploadLogEntryViewModel(m)));
             FilteredEntries = CreateListCollectionView(viewModels);
 
-            if (FilteredEntries.Count > 0)
+            if (viewModels.Count > 0)
             {
-                var lastEntry = (UploadLogEntryViewModel)FilteredEntries.GetItemAt(FilteredEntries.Count - 1);
+                var lastEntry = viewModels[viewModels.Count - 1];
                 _LastEntryUploadTime = lastEntry.Model.UploadTime;
             }
         }
@@ -591,15 +591,13 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.ViewModels
                 FilteredEntries.CommitNew();
             }
 
-            if (FilteredEntries.Count > 0)
+            if (newViewModels.Count > 0)
             {
-                // The bookmark is taken from the newest position for the current sort direction,
-                // so with a descending sort index 0 holds the latest entry; this assumes the view
-                // is sorted by upload time or unsorted.
-                var latestEntryIndex = GetLatestEntryIndexWithRespectToSortDirection();
-                var lastEntry = (UploadLogEntryViewModel)FilteredEntries.GetItemAt(latestEntryIndex);
+                // The bookmark is taken from the newest fetched entry, whether the filter shows it
+                // or not; the model's entries are in ascending upload time.
+                var lastEntry = newViewModels[newViewModels.Count - 1];
 
-                _LastEntryUploadTime = lastEntry.Model.UploadTime;
+                _LastEntryUploadTime = lastEntry.UploadTime;
             }
         }
 

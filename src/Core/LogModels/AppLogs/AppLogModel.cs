@@ -152,8 +152,12 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Core.LogModels.AppLog
 
 		public void Clear()
 		{
-			// Swaps in the empty list atomically, and subscribers are told only after the swap.
-			Interlocked.Exchange( ref _LogEntries, ImmutableList<IAppLogEntryModel>.Empty );
+			// Swaps in the empty list under the lock, so a running update cannot restore the old
+			// entries, and subscribers are told only after the swap.
+			lock( _SyncRoot )
+			{
+				Interlocked.Exchange( ref _LogEntries, ImmutableList<IAppLogEntryModel>.Empty );
+			}
 			this.LogEntryModelsCleared?.Invoke( this, EventArgs.Empty );
 		}
 

@@ -145,11 +145,15 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Core.LogModels.Upload
 			{
 				this.ReadingLog?.Invoke( this, new LogEventArgs( this ) );
 
-				_LogEntries = this.ReadLog();
+				// Serialized with the initial read, so its older result cannot overwrite this one.
+				lock( _SyncRoot )
+				{
+					_LogEntries = this.ReadLog();
+				}
 
 				this.LogRead?.Invoke( this, new LogEventArgs( this ) );
 			}
-			catch( AggregateException exc )
+			catch( Exception exc )
 			{
 				Log.Error( exc + Environment.NewLine + exc.InnerException?.Message );
 				this.UpdateLogEntriesFailed?.Invoke( this, exc.Message );

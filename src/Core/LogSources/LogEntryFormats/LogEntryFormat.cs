@@ -82,11 +82,10 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Core.LogSources.LogEn
 				firstLine = reader.ReadLine();
 			}
 
-			// An empty file or an empty first line cannot be classified. Uri requires
-			// errorDisplayPath to be an absolute path or URI, otherwise the Uri constructor throws
-			// instead of FileFormatException.
+			// An empty file or an empty first line cannot be classified. Uri needs an absolute
+			// path, so a relative errorDisplayPath is taken from the current folder.
 			if ( string.IsNullOrEmpty( firstLine ) ) {
-				throw new FileFormatException( new Uri( errorDisplayPath ) );
+				throw new FileFormatException( new Uri( Path.GetFullPath( errorDisplayPath ) ) );
 			}
 
 			// Only the server format starts with something other than '[', because its first

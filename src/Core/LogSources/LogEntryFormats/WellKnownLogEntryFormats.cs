@@ -34,7 +34,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Core.LogSources.LogEn
 				new LogEntryColumn( LogEntryColumnType.Level, 117, 121 ),
 				new LogEntryColumn( LogEntryColumnType.Component, 123, 148 ),
 				new LogEntryColumn( LogEntryColumnType.Message, 150, int.MaxValue ),
-			}, 2 ) );
+			}, 7 ) );
 
 		/// <summary>
 		/// The AutoImporter's logger format.
@@ -47,7 +47,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Core.LogSources.LogEn
 				new LogEntryColumn( LogEntryColumnType.Level, 74, 78 ),
 				new LogEntryColumn( LogEntryColumnType.Component, 80, 105 ),
 				new LogEntryColumn( LogEntryColumnType.Message, 107, int.MaxValue ),
-			}, 2 ) );
+			}, 3 ) );
 		#endregion
 
 		#region Properties

@@ -22,7 +22,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Infrastructure.LogSou
 				return LogFileType.ApplicationFile;
 			}
 
-			// Unanchored, so ".logx" anywhere in the path counts, even in a folder name.
+			// Anchored at the end like the app pattern, so only the file's own extension counts.
 			if (Regex.IsMatch(filePath, UploadLogFilePattern))
 			{
 				return LogFileType.UploadLogFile;
@@ -44,11 +44,11 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Infrastructure.LogSou
 		/// <summary>
 		/// regex pattern to detect uploadlog files.
 		/// </summary>
-		private const string UploadLogFilePattern = "\\.logx";
+		private const string UploadLogFilePattern = "\\.logx$";
 
 		/// <summary>
 		/// regex pattern to detect zip Files.
 		/// </summary>
-		private const string ZipFilePattern = "\\.zip";
+		private const string ZipFilePattern = "\\.zip$";
 	}
 }

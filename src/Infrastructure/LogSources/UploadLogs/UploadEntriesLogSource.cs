@@ -24,8 +24,8 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Infrastructure.LogSou
 		}
 
 		/// <summary>
-		/// Equality goes only by FilePath, ignoring case. Entries and display names are not
-		/// compared.
+		/// Equality goes only by the entries' sequence reference, as FilePath is always empty.
+		/// Display names are not compared.
 		/// </summary>
 		public bool Equals(UploadEntriesLogSource other)
 		{
@@ -35,7 +35,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Infrastructure.LogSou
 			if (ReferenceEquals(this, other))
 				return true;
 
-			return string.Equals(FilePath, other.FilePath, StringComparison.OrdinalIgnoreCase);
+			return ReferenceEquals(_Entries, other._Entries);
 		}
 
 		public bool Equals(ILogSource other)
