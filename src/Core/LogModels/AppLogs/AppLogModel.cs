@@ -118,10 +118,10 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Core.LogModels.AppLog
 
 			// A null startEntry, like one that is not in the list, yields -1. A downward search then
 			// begins at the first entry, and an upward one finds nothing.
-			int num = startEntry == null ? -1 : logEntries.IndexOf( startEntry );
+			int startIndex = startEntry == null ? -1 : logEntries.IndexOf( startEntry );
 			if( searchDirection == SearchDirection.Forward )
 			{
-				for( int i = ++num; i < logEntries.Count; i++ )
+				for( int i = ++startIndex; i < logEntries.Count; i++ )
 				{
 					// Only the exact Error level matches, so every other level is skipped.
 					if( logEntries[i].Level == Level.Error )
@@ -133,11 +133,11 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Core.LogModels.AppLog
 			}
 			else
 			{
-				for( int num2 = --num; num2 >= 0; num2-- )
+				for( int i = --startIndex; i >= 0; i-- )
 				{
-					if( logEntries[num2].Level == Level.Error )
+					if( logEntries[i].Level == Level.Error )
 					{
-						errorEntry = logEntries[num2];
+						errorEntry = logEntries[i];
 						return true;
 					}
 				}
@@ -177,21 +177,21 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Core.LogModels.AppLog
 			// earlier entry to append it to.
 			if( _AppLogEntryModelParser.IsNewEntry( line ) || _LastCreatedLogEntryModel == null )
 			{
-				IAppLogEntryModel arg = _AppLogEntryModelParser.ParseNew( line );
-				_LastCreatedLogEntryModel = arg;
+				IAppLogEntryModel newEntry = _AppLogEntryModelParser.ParseNew( line );
+				_LastCreatedLogEntryModel = newEntry;
 				// The oldest entries are evicted before the add, and LogEntryModelRemoved is
 				// raised for each. Example: with a limit of 3 and 3 entries held, one is removed
 				// and then the new one is added, leaving 3.
 				while( builder.Count >= Math.Max( 0, _MaxNumberOfEntries ) )
 				{
-					IAppLogEntryModel arg2 = builder[0];
+					IAppLogEntryModel removedEntry = builder[0];
 					builder.RemoveAt( 0 );
 
-					LogEntryModelRemoved?.Invoke( this, arg2 );
+					LogEntryModelRemoved?.Invoke( this, removedEntry );
 				}
 
-				builder.Add( arg );
-				LogEntryModelAdded?.Invoke( this, arg );
+				builder.Add( newEntry );
+				LogEntryModelAdded?.Invoke( this, newEntry );
 				return;
 			}
 
@@ -205,23 +205,23 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Core.LogModels.AppLog
 		/// </summary>
 		private void CreateInitialLogEntries( IEnumerable<string> lines )
 		{
-			List<string> list = lines.ToList();
-			int numberOfLastLinesForMaxNumberOfEntries = GetNumberOfLastLinesForMaxNumberOfEntries( list );
-			IEnumerable<string> lines2 = list.Skip( Math.Max( 0, list.Count - numberOfLastLinesForMaxNumberOfEntries ) );
-			List<IAppLogEntryModel> list2 = new List<IAppLogEntryModel>();
-			foreach( string text in lines2 )
+			List<string> allLines = lines.ToList();
+			int numberOfLastLinesForMaxNumberOfEntries = GetNumberOfLastLinesForMaxNumberOfEntries( allLines );
+			IEnumerable<string> lastLines = allLines.Skip( Math.Max( 0, allLines.Count - numberOfLastLinesForMaxNumberOfEntries ) );
+			List<IAppLogEntryModel> entries = new List<IAppLogEntryModel>();
+			foreach( string line in lastLines )
 			{
-				if( _AppLogEntryModelParser.IsNewEntry( text ) || _LastCreatedLogEntryModel == null )
+				if( _AppLogEntryModelParser.IsNewEntry( line ) || _LastCreatedLogEntryModel == null )
 				{
-					_LastCreatedLogEntryModel = _AppLogEntryModelParser.ParseNew( text );
-					list2.Add( _LastCreatedLogEntryModel );
+					_LastCreatedLogEntryModel = _AppLogEntryModelParser.ParseNew( line );
+					entries.Add( _LastCreatedLogEntryModel );
 					continue;
 				}
 
-				_AppLogEntryModelParser.AppendMessage( _LastCreatedLogEntryModel, text );
+				_AppLogEntryModelParser.AppendMessage( _LastCreatedLogEntryModel, line );
 			}
 
-			_LogEntries = ImmutableList.CreateRange( list2 );
+			_LogEntries = ImmutableList.CreateRange( entries );
 		}
 
 		/// <summary>
@@ -231,18 +231,18 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Core.LogModels.AppLog
 		/// </summary>
 		private int GetNumberOfLastLinesForMaxNumberOfEntries( IReadOnlyList<string> lines )
 		{
-			int num = 0;
-			int num2 = 0;
-			for( int num3 = lines.Count - 1; num3 >= 0 && num < _MaxNumberOfEntries; num3-- )
+			int entryCount = 0;
+			int lineCount = 0;
+			for( int i = lines.Count - 1; i >= 0 && entryCount < _MaxNumberOfEntries; i-- )
 			{
-				num2++;
-				if( _AppLogEntryModelParser.IsNewEntry( lines[num3] ) )
+				lineCount++;
+				if( _AppLogEntryModelParser.IsNewEntry( lines[i] ) )
 				{
-					num++;
+					entryCount++;
 				}
 			}
 
-			return num2;
+			return lineCount;
 		}
 
 		private void LogWatcherOnLogChanged( object sender, EventArgs e )
@@ -339,13 +339,13 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Core.LogModels.AppLog
 
 		private List<LogEntryColumnType> IdentifyAvailableColumns()
 		{
-			List<LogEntryColumnType> list = new List<LogEntryColumnType>();
+			List<LogEntryColumnType> columnTypes = new List<LogEntryColumnType>();
 			foreach( LogEntryColumn logEntryColumn in _AppLogSource.LogEntryFormat.Columns )
 			{
-				list.Add( logEntryColumn.ColumnType );
+				columnTypes.Add( logEntryColumn.ColumnType );
 			}
 
-			return list;
+			return columnTypes;
 		}
 
 		#endregion

@@ -168,13 +168,13 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Core.LogModels.Upload
 		{
 			using( ILogDataProvider logDataProvider = _UploadLogSource.GetLogDataProvider() )
 			{
-				Stream stream;
+				Stream stream = logDataProvider.Stream;
 				// A seekable stream is read directly. Otherwise it is first copied to a temporary
 				// file, and the provider is released once the copy exists.
-				if( ( stream = logDataProvider.Stream ).CanSeek )
+				if( stream.CanSeek )
 				{
 					Log.Info( "Reading log from stream." );
-					return this.ReadLogFromStream( logDataProvider.Stream );
+					return this.ReadLogFromStream( stream );
 				}
 
 				Log.Info( $"Copy upload log file '{_UploadLogSource.DisplayNameFull}' to temporary files ..." );
@@ -200,24 +200,24 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Core.LogModels.Upload
 			// Example: if "a.txt" exists, the loop tries "a (1).txt", then "a (2).txt", and so on.
 			foreach( ImportDataBackup importDataBackup in uploadLogEntries.SelectMany( entry => entry.ImportData ) )
 			{
-				string text = Path.GetFileName( importDataBackup.Filename );
+				string fileName = Path.GetFileName( importDataBackup.Filename );
 				// A backup without a usable file name falls back to a fixed name and is then
 				// numbered like any other clash.
-				if( string.IsNullOrEmpty( text ) )
+				if( string.IsNullOrEmpty( fileName ) )
 				{
-					text = "unkown";
+					fileName = "unkown";
 				}
 
-				int num = 0;
-				string text2;
-				for( text2 = Path.Combine( directoryPath, text ); File.Exists( text2 );
-				     text2 = Path.Combine( directoryPath,
-					     $"{Path.GetFileNameWithoutExtension( text )} ({num}){Path.GetExtension( text )}" ) )
+				int number = 0;
+				string filePath;
+				for( filePath = Path.Combine( directoryPath, fileName ); File.Exists( filePath );
+				     filePath = Path.Combine( directoryPath,
+					     $"{Path.GetFileNameWithoutExtension( fileName )} ({number}){Path.GetExtension( fileName )}" ) )
 				{
-					num++;
+					number++;
 				}
 
-				File.WriteAllBytes( text2, importDataBackup.Data );
+				File.WriteAllBytes( filePath, importDataBackup.Data );
 			}
 		}
 
