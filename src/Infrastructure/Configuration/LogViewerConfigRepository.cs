@@ -16,7 +16,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Infrastructure.Config
 	/// <inheritdoc />
 	public class LogViewerConfigRepository : ILogViewerConfigRepository {
 		private static readonly ILog Log = LogManager.GetLogger( "LogViewerConfigContext" );
-		private readonly IConfigurationStorage _IConfigurationStorage;
+		private readonly IConfigurationStorage _ConfigurationStorage;
 
 		/// <summary>
 		/// Locations are added in a fixed order: the per-user, version-specific file first, then
@@ -24,10 +24,10 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Infrastructure.Config
 		/// </summary>
 		public LogViewerConfigRepository() {
 			// Create the storage
-			_IConfigurationStorage = new ConfigurationStorage( new LogViewerConfigUpgradeHandler() );
+			_ConfigurationStorage = new ConfigurationStorage( new LogViewerConfigUpgradeHandler() );
 
 			// Add Locations
-			AddDefaultLocations( _IConfigurationStorage );
+			AddDefaultLocations( _ConfigurationStorage );
 		}
 
 		/// <inheritdoc />
@@ -37,7 +37,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Infrastructure.Config
 			try {
 				// A load that yields null is reported as failure just like a ConfigException, so
 				// callers can fall back to CreateDefaultConfig.
-				logViewerConfig = _IConfigurationStorage.LoadConfiguration<LogViewerConfig>();
+				logViewerConfig = _ConfigurationStorage.LoadConfiguration<LogViewerConfig>();
 				return logViewerConfig != null;
 			}
 
@@ -60,7 +60,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Infrastructure.Config
 			// Create dictionaries
 			var clientDictionary = CreateApplicationColumnVisibilitiesAllInvisible();
 			var serverDictionary = CreateApplicationColumnVisibilitiesAllInvisible();
-			var iDictionary = CreateApplicationColumnVisibilitiesAllInvisible();
+			var autoImporterDictionary = CreateApplicationColumnVisibilitiesAllInvisible();
 
 			// Set elements to true that are configured in LogEntryColumn
 			foreach( LogEntryColumn column in WellKnownLogEntryFormats.ClientFormat.Columns ) {
@@ -72,14 +72,14 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Infrastructure.Config
 			}
 
 			foreach( LogEntryColumn column in WellKnownLogEntryFormats.AutoImporterFormat.Columns ) {
-				iDictionary[ column.ColumnType ] = true;
+				autoImporterDictionary[ column.ColumnType ] = true;
 			}
 
 			// Create the column visibility dictionary
 			var columnVisibilitiesDictionary = new Dictionary<ApplicationLogType, Dictionary<LogEntryColumnType, bool>> {
 				{ ApplicationLogType.Client, clientDictionary },
 				{ ApplicationLogType.Server, serverDictionary },
-				{ ApplicationLogType.AutoImporter, iDictionary }
+				{ ApplicationLogType.AutoImporter, autoImporterDictionary }
 			};
 
 			// Set the created dictionary as config value
@@ -93,13 +93,13 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Infrastructure.Config
 		/// <inheritdoc />
 		public void TrySaveConfig( LogViewerConfig logViewerConfig ) {
 			try {
-				_IConfigurationStorage.SaveConfiguration( logViewerConfig );
+				_ConfigurationStorage.SaveConfiguration( logViewerConfig );
 			}
 
 			catch( ConfigException exception ) {
 				// Save failures are only logged and never rethrown, so the caller cannot tell
 				// whether the save worked.
-				Log.Error( "Unable to save import configuration to: " + _IConfigurationStorage.GetLocationDescription(), exception );
+				Log.Error( "Unable to save import configuration to: " + _ConfigurationStorage.GetLocationDescription(), exception );
 			}
 		}
 
@@ -139,12 +139,12 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Infrastructure.Config
 
 			// The settings path contains the assembly version, so each version of the viewer reads
 			// and writes its own user file.
-			var configuration = new VersionedFileConfigurationLocation( userDocumentDir, version, "LogViewer\\Configuration.json", new TextJsonStreamConverter() );
-			storage.AddLocation( configuration );
+			var userConfiguration = new VersionedFileConfigurationLocation( userDocumentDir, version, "LogViewer\\Configuration.json", new TextJsonStreamConverter() );
+			storage.AddLocation( userConfiguration );
 
 			// Machine config
-			var configuration2 = new FileConfigurationLocation( Path.Combine( appDataDir, "LogViewerConfiguration.json" ), new TextJsonStreamConverter() );
-			storage.AddLocation( configuration2 );
+			var machineConfiguration = new FileConfigurationLocation( Path.Combine( appDataDir, "LogViewerConfiguration.json" ), new TextJsonStreamConverter() );
+			storage.AddLocation( machineConfiguration );
 		}
 	}
 }
