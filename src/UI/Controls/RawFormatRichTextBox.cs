@@ -28,7 +28,7 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.Controls
 		private static void OnRawFormatChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			if (!(d is RawFormatRichTextBox thisControl))
-				throw new InvalidOperationException($"Unexpected type: {(d.GetType())}. Expected: {typeof(RawFormatRichTextBox)}.");
+				throw new InvalidOperationException($"Unexpected type: {d.GetType()}. Expected: {typeof(RawFormatRichTextBox)}.");
 
 			thisControl.UpdateDocument();
 		}

@@ -444,11 +444,11 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.ViewModels
             // throws when none exists.
             var selectedIndex = FilteredEntries.IndexOf(SelectedEntry) + 1;
 
-            var listtem = FilteredEntries.Cast<UploadLogEntryViewModel>()
+            var errorEntry = FilteredEntries.Cast<UploadLogEntryViewModel>()
                                          .GetRange(selectedIndex, FilteredEntries.Count - selectedIndex)
                                          .First(entry => entry.State == UploadFileEntryState.Error);
 
-            SelectEntryAndBringIntoView(listtem);
+            SelectEntryAndBringIntoView(errorEntry);
         }
 
         private bool CanExecuteShowPreviousError()
@@ -478,11 +478,11 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.UI.ViewModels
 
             // Last picks the nearest error above the selection; like the next-error case it relies
             // on the can-execute check.
-            var listtem = FilteredEntries.Cast<UploadLogEntryViewModel>()
+            var errorEntry = FilteredEntries.Cast<UploadLogEntryViewModel>()
                                          .GetRange(0, selectedIndex + 1)
                                          .Last(entry => entry.State == UploadFileEntryState.Error);
 
-            SelectEntryAndBringIntoView(listtem);
+            SelectEntryAndBringIntoView(errorEntry);
         }
 
         private void OnReadingLog(object sender, LogEventArgs e)

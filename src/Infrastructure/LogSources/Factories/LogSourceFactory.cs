@@ -197,8 +197,8 @@ namespace Zenlelio.WELVIREL.PiWeb.Logging.LogViewer.Common.Infrastructure.LogSou
 							{
 								// The combined path serves only as a name for detection, e.g.
 								// "C:\a.zip\logs\x.log".
-								var logformat = LogEntryFormat.Detect(stream, Path.Combine(zipFilePath, entry.FullName));
-								logSources.Add(new ZippedFileAppLogSource(zipFilePath, entry.FullName, logformat, Encoding.UTF8));
+								var logEntryFormat = LogEntryFormat.Detect(stream, Path.Combine(zipFilePath, entry.FullName));
+								logSources.Add(new ZippedFileAppLogSource(zipFilePath, entry.FullName, logEntryFormat, Encoding.UTF8));
 							}
 
 							break;
